@@ -1,0 +1,303 @@
+using UnityEngine;
+using System.Collections;
+using System;
+using System.Collections.Generic;
+
+
+/// <summary>
+/// AudioSource roles by index: 0 background loop, 1 environment sound, 2 fight music, 3 boss music.
+/// The object needs at least four.
+/// </summary>
+public class BGMusicManager : MonoBehaviour {
+
+	#region constants
+	const byte B_0 = 0;
+	const byte B_1 = 1;
+	const byte B_2 = 2;
+	const byte B_3 = 3;
+	const bool True = true;
+
+	#region coroutines
+	const string coroutine_loopMusic = "loopMusic";
+	#endregion coroutines
+
+	#endregion constants
+
+
+
+	#region vars
+	AudioSource[] myAudioSources;
+
+
+	#region BG Music
+	[SerializeField] AudioClip[] selectedClips;
+	[SerializeField][Header("BG Music")] string[] musicNames = new string[]{"Part 1","Part 2","Part 3","Part 4"};
+	[SerializeField] string musicPath = "Music&SFXs/BGMusic/";
+	[SerializeField] int nClipsToLoad = 3;
+	readonly WaitForSeconds waitingTimeBetweenFades = new WaitForSeconds(0.05f); 
+	float fadeDuration = 10f;
+	#endregion BG Music
+
+
+	#region Env Music
+	[SerializeField][Header("Environment Music")] List<AudioClip> EnvClips;
+	[SerializeField] EnvClipInfo[] EnvClipsInfo;
+	#endregion Env Music
+
+	static BGMusicManager instance;
+	bool isPlayingBossMusic;
+	#endregion vars
+
+
+
+	#region custom getters
+	/// <summary>
+	/// A missing key or 0 means music on, and any other stored value turns it off.
+	/// </summary>
+	public static bool CanPlaySounds
+	{
+		get
+		{
+			return PlayerPrefs.GetInt( "Music", 0 ) == 0;
+		}
+	}
+	#endregion
+
+
+
+	#region core method
+	public static BGMusicManager Instance
+	{
+		get
+		{
+			return instance;
+		}
+	}
+
+
+	void Awake()
+	{ 
+		instance = this;
+		myAudioSources = GetComponents<AudioSource>();
+
+	}
+	
+	void Start ()
+	{
+		selectedClips = new AudioClip[ nClipsToLoad ];
+
+		for (int i = 0; i < nClipsToLoad; i++) {
+			// The int overload of Random.Range excludes its upper bound, so with the four default
+			// names only indexes 0 to 2 are drawn. Picks may repeat.
+			selectedClips[i] = Resources.Load<AudioClip>( musicPath + musicNames[UnityEngine.Random.Range(0, musicNames.Length-1)]);
+		}
+		StartCoroutine( coroutine_loopMusic );
+
+		StartCoroutine( SortAndAssignClips() );
+	}
+	#endregion core method
+
+
+
+	#region coroutines
+	IEnumerator loopMusic()
+	{
+		// The condition is checked only between tracks, so turning music off lets the current
+		// track finish.
+		while( CanPlaySounds )
+		{
+			// The same exclusive bound applies here, so with 3 clips only indexes 0 and 1 play.
+			myAudioSources[B_0].clip = selectedClips[ UnityEngine.Random.Range(0, selectedClips.Length-1) ];
+			myAudioSources[B_0].Play();
+			yield return new WaitForSeconds( myAudioSources[B_0].clip.length );
+		}
+	}
+
+	/// <summary>
+	/// Builds EnvClips so that list index equals the enum's numeric value, one clip per frame.
+	/// playEnvSound used before this finishes can index past the list.
+	/// </summary>
+	IEnumerator SortAndAssignClips()
+	{
+		EnvClips = new List<AudioClip>();
+
+		foreach( EnvSFXsClip selectedSound in Enum.GetValues( typeof( EnvSFXsClip ) ) )
+		{
+			EnvClips.Add( getSelectedAudioClip( selectedSound ) );
+			yield return null;
+        }
+
+		// Released because every matched entry has already been nulled out.
+		EnvClipsInfo = null;
+	}
+	#endregion coroutines
+
+
+
+	private AudioClip getSelectedAudioClip( EnvSFXsClip soundCode )
+	{
+		for (int i = 0; i < EnvClipsInfo.Length; i++)
+		    if( EnvClipsInfo[i] != null && EnvClipsInfo[i].soundType.Equals( soundCode ) )
+			    {
+				    AudioClip selectedClip = EnvClipsInfo[i].audioClip;
+				    // Nulling the entry means a duplicate soundType is used once, and the next
+				    // duplicate is left unused. An enum value with no entry yields a null clip.
+				    EnvClipsInfo[i] = null;
+				    return selectedClip;
+			    }
+		return null;
+	}
+
+
+
+	public void playEnvSound( EnvSFXsClip soundCode )
+	{
+		if( CanPlaySounds )
+		{
+			// The enum value indexes EnvClips directly, so the enum values must run 0,1,2,…
+			// without gaps.
+			myAudioSources[B_1].clip = EnvClips[ (byte)(int)soundCode ];
+			myAudioSources[B_1].Play();
+		}
+	}
+
+
+
+	public bool IsPlayingBossMusic
+	{
+		get
+		{
+			return isPlayingBossMusic;
+		}
+	}
+
+	public void playBossMusic( bool play )
+	{
+		if( CanPlaySounds )
+		{
+			if( play )
+			{
+				// Started by name so StopCoroutine by name can reach it.
+				StartCoroutine("fadeInBossMusic");
+			}
+			else
+			{
+				StartCoroutine("fadeOutBossMusic");
+			}
+		}
+	}
+
+	IEnumerator fadeInBossMusic()
+	{
+		isPlayingBossMusic = true;
+		
+		myAudioSources[B_3].volume = 0;
+		myAudioSources[B_3].Play();
+		// Volume tracks elapsed time over fadeDuration. For example, 5 s into a 10 s fade, boss is
+		// at 0.5 and background is at 0.5.
+		float tempDuration = Time.time+fadeDuration;
+		while( tempDuration > Time.time )
+		{
+			myAudioSources[B_3].volume = (Time.time+fadeDuration-tempDuration) / fadeDuration;
+			
+			myAudioSources[B_0].volume = ( tempDuration - Time.time ) / fadeDuration;
+			yield return waitingTimeBetweenFades;
+        }
+		myAudioSources[B_0].volume = 0;
+		myAudioSources[B_0].Stop();
+	}
+
+	IEnumerator fadeOutBossMusic()
+	{
+		// The background loop restarts at the start of the fade-out, so it rises back as boss
+		// music falls.
+		StartCoroutine( coroutine_loopMusic );
+
+		float tempDuration = Time.time+fadeDuration;
+		while( tempDuration > Time.time )
+		{
+			myAudioSources[B_3].volume = ( tempDuration - Time.time ) / fadeDuration;
+
+			myAudioSources[B_0].volume = (Time.time+fadeDuration-tempDuration) / fadeDuration;
+			yield return waitingTimeBetweenFades;
+        }
+		myAudioSources[B_3].Stop();
+		isPlayingBossMusic = false;
+	}
+	
+	public void PlayFightMusic( bool play )
+	{
+		// Boss music takes priority, and fight fades are skipped entirely while it plays.
+		if( isPlayingBossMusic || ! CanPlaySounds )
+		{
+			return;
+		}
+
+		if( play )
+		{
+			// The opposite fade is stopped first so two fades do not fight over the same volumes.
+			StopCoroutine("fadeOutFightMusic");
+			StartCoroutine("fadeInFightMusic");
+		}
+		else
+		{
+			StopCoroutine("fadeInFightMusic");
+			StartCoroutine("fadeOutFightMusic");
+		}
+	}
+
+	IEnumerator fadeInFightMusic()
+	{
+		if( ! myAudioSources[B_2].isPlaying )
+		{
+			myAudioSources[B_2].Play();
+		}
+		float tempDuration = Time.time+fadeDuration;
+		float oldVolume = myAudioSources[B_2].volume;
+		while( tempDuration > Time.time )
+		{
+			// The starting volume is added, and Unity clamps AudioSource volume to 0..1, so a
+			// partly faded-in track reaches full volume sooner.
+			myAudioSources[B_2].volume = (Time.time+fadeDuration-tempDuration) / fadeDuration + oldVolume;
+
+			myAudioSources[B_0].volume = ( tempDuration - Time.time ) / fadeDuration;
+			yield return waitingTimeBetweenFades;
+        }
+     }
+
+	IEnumerator fadeOutFightMusic()
+	{
+		float tempDuration = Time.time+fadeDuration;
+		float oldVolume = myAudioSources[B_0].volume;
+		while( tempDuration > Time.time )
+		{
+			myAudioSources[B_2].volume = ( tempDuration - Time.time ) / fadeDuration;
+
+			// Same offset for the background source when it rises back after the fight.
+			myAudioSources[B_0].volume = ( Time.time+fadeDuration-tempDuration ) / fadeDuration + oldVolume;
+			yield return waitingTimeBetweenFades;
+        }
+		myAudioSources[B_2].Stop();
+	}
+
+
+	public void muteSounds()
+	{
+		// Stopping by name works because loopMusic was started with the string overload.
+		StopCoroutine( coroutine_loopMusic );
+		myAudioSources[B_0].Stop();
+	}
+	
+	public void unMuteSounds()
+	{
+		StartCoroutine( coroutine_loopMusic );
+	}
+    
+}
+
+[Serializable]
+class EnvClipInfo
+{
+	public EnvSFXsClip soundType;
+	public AudioClip audioClip;
+}

@@ -1,0 +1,87 @@
+using UnityEngine;
+using System.Collections;
+
+public class PlayerTrailer : MonoBehaviour 
+{
+    private Terrain ter;
+    float[,,] tmp;
+    int x, y;
+
+    float terSizex;
+    float terSizey;
+
+    int heightmapWidth;
+    int heightmapHeight;
+
+    InputManager inputmanager;
+
+
+    public ParticleSystem par;
+
+    void Start () 
+    {
+        ter = FindObjectOfType(typeof(Terrain)) as Terrain;
+        inputmanager = GetComponent<InputManager>();
+
+        // A 1x1 splat patch with 7 layers: layer 0 at 0.8 and layer 6 at 0.2, the rest 0. The
+        // terrain must have exactly 7 alpha layers for SetAlphamaps to accept it.
+        tmp = new float[1, 1, 7];
+
+        terSizex = ter.terrainData.size.x;
+        terSizey = ter.terrainData.size.z;
+
+        heightmapWidth = ter.terrainData.heightmapWidth;
+        heightmapHeight = ter.terrainData.heightmapHeight;
+
+        tmp[0, 0, 0] = 0.8f;
+        tmp[0, 0, 6] = 0.2f;
+    }
+
+    void FixedUpdate()
+    {
+        if(InputManager.isMoving)
+        {
+            // Play is only called when stopped, so the particles don't restart every physics step.
+            if (par.isStopped)
+                par.Play();
+        }
+        else
+        {
+            par.Stop();
+        }
+    }
+
+    IEnumerator updater()
+    {
+        while (enabled)
+        {
+            yield return new WaitForSeconds(0.01f);
+            PaintRoad();
+        }
+    }
+
+    void PaintRoad()
+    {
+        if (InputManager.isMoving)
+        {
+            // Maps the world offset to a grid index. A 500-unit terrain with width 513 and the
+            // player 250 in gives 256.5, which Convert.ToInt32 rounds to the even 256.
+            x = System.Convert.ToInt32(((transform.position.x - ter.transform.position.x) / terSizex * heightmapWidth));
+            y = System.Convert.ToInt32(((transform.position.z - ter.transform.position.z) / terSizey * heightmapHeight));
+            StartCoroutine(testmaybe(x, y, ter.terrainData.GetAlphamaps(x, y, 1, 1)));
+        }
+    }
+
+    /// <summary>
+    /// The trail is temporary: the sample is painted after 0.05 s and the earlier sample is written
+    /// back 0.5 s later.
+    /// </summary>
+    IEnumerator testmaybe(int x, int y, float[, ,] splat)
+    {
+        yield return new WaitForSeconds(0.05f);
+        ter.terrainData.SetAlphamaps(x, y, tmp);
+        yield return new WaitForSeconds(0.5f);
+        ter.terrainData.SetAlphamaps(x, y, splat);
+
+    }
+}
