@@ -1,0 +1,3 @@
+public enum PlayerClass { Fighter, Archer, Tank }
+
+public enum PlayerState { Normal, InAction, Stund, Immune }

@@ -1,0 +1,3 @@
+public enum SFXsClip { attackArrow }
+
+public enum EnvSFXsClip { ambience }

@@ -1,0 +1,1 @@
+public enum skillID { attackBoost, lessDamage, healthPotionExtra, faster, doubleseed, extraSilverCoin }
