@@ -28,7 +28,7 @@ public class GameManager : MonoBehaviour {
     {
         get
         {
-           return 999999888;
+            return PlayerPrefs.GetInt("GoldCoins", 0);
         }
         set
         {
@@ -41,7 +41,7 @@ public class GameManager : MonoBehaviour {
     {
         get
         {
-            return 999999888;
+            return PlayerPrefs.GetInt("SilverCoins", 0);
         }
         set
         {
