@@ -6,17 +6,12 @@ public class Oasis_PlantCtrl : MonoBehaviour
 {
     public Text statusText;
 
-    private string plantingStatus, startDate, endDate;
-    private int timesPlanted, datesCollected, maxDates;
+    private string plantingStatus, endDate;
 
     public void resetPlantInfo()
     {
         string plot = gameObject.name;
         PlayerPrefs.SetString(Oasis_Consts.OasisKey_PlantingStatus + plot, "");
-        PlayerPrefs.SetInt(Oasis_Consts.OasisKey_timesPlanted + plot, 0);
-        PlayerPrefs.SetInt(Oasis_Consts.OasisKey_datesCollected + plot, 0);
-        PlayerPrefs.SetInt(Oasis_Consts.OasisKey_maxDates + plot, Oasis_Consts.OasisPlantingStartedDates);
-        PlayerPrefs.SetString(Oasis_Consts.OasisKey_StartDate + plot, "");
         PlayerPrefs.SetString(Oasis_Consts.OasisKey_EndDate + plot, "");
     }
 
@@ -24,10 +19,6 @@ public class Oasis_PlantCtrl : MonoBehaviour
     {
         string plot = gameObject.name;
         plantingStatus = PlayerPrefs.GetString(Oasis_Consts.OasisKey_PlantingStatus + plot, "");
-        timesPlanted = PlayerPrefs.GetInt(Oasis_Consts.OasisKey_timesPlanted + plot, 0);
-        datesCollected = PlayerPrefs.GetInt(Oasis_Consts.OasisKey_datesCollected + plot, 0);
-        maxDates = PlayerPrefs.GetInt(Oasis_Consts.OasisKey_maxDates + plot, Oasis_Consts.OasisPlantingStartedDates);
-        startDate = PlayerPrefs.GetString(Oasis_Consts.OasisKey_StartDate + plot, "");
         endDate = PlayerPrefs.GetString(Oasis_Consts.OasisKey_EndDate + plot, "");
     }
 
