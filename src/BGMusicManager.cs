@@ -87,9 +87,7 @@ public class BGMusicManager : MonoBehaviour {
 		selectedClips = new AudioClip[ nClipsToLoad ];
 
 		for (int i = 0; i < nClipsToLoad; i++) {
-			// The int overload of Random.Range excludes its upper bound, so with the four default
-			// names only indexes 0 to 2 are drawn. Picks may repeat.
-			selectedClips[i] = Resources.Load<AudioClip>( musicPath + musicNames[UnityEngine.Random.Range(0, musicNames.Length-1)]);
+			selectedClips[i] = Resources.Load<AudioClip>( musicPath + musicNames[UnityEngine.Random.Range(0, musicNames.Length)]);
 		}
 		StartCoroutine( coroutine_loopMusic );
 
@@ -106,8 +104,7 @@ public class BGMusicManager : MonoBehaviour {
 		// track finish.
 		while( CanPlaySounds )
 		{
-			// The same exclusive bound applies here, so with 3 clips only indexes 0 and 1 play.
-			myAudioSources[B_0].clip = selectedClips[ UnityEngine.Random.Range(0, selectedClips.Length-1) ];
+			myAudioSources[B_0].clip = selectedClips[ UnityEngine.Random.Range(0, selectedClips.Length) ];
 			myAudioSources[B_0].Play();
 			yield return new WaitForSeconds( myAudioSources[B_0].clip.length );
 		}
