@@ -201,6 +201,7 @@ public class BGMusicManager : MonoBehaviour {
 			yield return waitingTimeBetweenFades;
         }
 		myAudioSources[B_0].volume = 0;
+		StopCoroutine( coroutine_loopMusic );
 		myAudioSources[B_0].Stop();
 	}
 
