@@ -326,6 +326,12 @@ namespace UnityEngine
             Application.loadedLevelName = name;
             Scenes[name]();
             op.isDone = true;
+            // As in Unity, a coroutine waiting on the load goes on before the new scene's Start calls.
+            foreach (Coroutine c in routines.Where(r => r.waitingFor == op && r.owner && r.owner.gameObject.activeInHierarchy).ToList())
+            {
+                c.waitingFor = null;
+                Advance(c);
+            }
         }
     }
 
