@@ -87,6 +87,7 @@ public class HorseLevelManager : MonoBehaviour {
     {
         if (isGame)
         {
+            if (currTimer > 0) CurrTimer -= Time.deltaTime;
             // The magnitude is never negative, so the Abs has no effect.
             float distance = Mathf.Abs((ralleria.position - darkRidder.position).magnitude);
             if (distance > maxDistanceBetweenBilalandDarkridders)

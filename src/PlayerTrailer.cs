@@ -35,6 +35,7 @@ public class PlayerTrailer : MonoBehaviour
 
         tmp[0, 0, 0] = 0.8f;
         tmp[0, 0, 6] = 0.2f;
+        StartCoroutine(updater());
     }
 
     void FixedUpdate()
