@@ -190,6 +190,8 @@ public class BackstabEnemy : EnemyAI
                     CurrentState = EnemyState.Staggered;
                     anim.SetBool("IsStunned", true);
                     isStunned = true;
+                    IsBlocking = false;
+                    anim.SetBool("Block", false);
                     Invoke("ClearStun", attackObj.StunDuration);
                     anim.SetTrigger("LightHitTrigger");
                     FlyingText.SetActive(false);

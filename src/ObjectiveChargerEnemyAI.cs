@@ -49,9 +49,7 @@ public class ObjectiveChargerEnemyAI : EnemyAI
 
         if (targetTransform != null)
         {
-            // pathPlayerPosition is checked against the objective here, so the path is made again
-            // when the objective moves or the end is reached.
-            if ((pathPlayerPosition - EnemyManager.instance.ObjectiveObject.transform.position).magnitude > nextWaypointDistance * 3 || TargetReached)
+            if ((pathPlayerPosition - EnemyManager.instance.PlayerObject.transform.position).magnitude > nextWaypointDistance * 3 || TargetReached)
             {
                 if (seeker.IsDone())
                 {
@@ -69,9 +67,7 @@ public class ObjectiveChargerEnemyAI : EnemyAI
             }
             else
             {
-                // Near the objective it steers at the player, not the objective, though the attack
-                // range check still uses the objective.
-                _dir = EnemyManager.instance.PlayerObject.transform.position - transform.position;
+                _dir = EnemyManager.instance.ObjectiveObject.transform.position - transform.position;
             }
 
 
