@@ -79,19 +79,14 @@ public class EnemyAI : MonoBehaviour
     {
         if (path == null)
             return Vector3.zero;
+        while (currentWaypoint < path.vectorPath.Count && GetXZVector(path.vectorPath[currentWaypoint] - transform.position).magnitude < nextWaypointDistance)
+            currentWaypoint++;
         if (currentWaypoint >= path.vectorPath.Count)
         {
             TargetReached = true;
             return Vector3.zero;
         }
-        Vector3 toWaypoint = GetXZVector(path.vectorPath[currentWaypoint] - transform.position);
-        if (toWaypoint.magnitude < nextWaypointDistance)
-        {
-            currentWaypoint++;
-            if (currentWaypoint >= path.vectorPath.Count)
-                TargetReached = true;
-        }
-        return toWaypoint.normalized * moveSpeed;
+        return GetXZVector(path.vectorPath[currentWaypoint] - transform.position).normalized * moveSpeed;
     }
 
     protected Vector3 GetXZVector(Vector3 v) { return new Vector3(v.x, 0, v.z); }

@@ -49,7 +49,9 @@ public class ObjectiveChargerEnemyAI : EnemyAI
 
         if (targetTransform != null)
         {
-            if ((pathPlayerPosition - EnemyManager.instance.PlayerObject.transform.position).magnitude > nextWaypointDistance * 3 || TargetReached)
+            // pathPlayerPosition is checked against the objective here, so the path is made again
+            // when the objective moves or the end is reached.
+            if ((pathPlayerPosition - EnemyManager.instance.ObjectiveObject.transform.position).magnitude > nextWaypointDistance * 3 || TargetReached)
             {
                 if (seeker.IsDone())
                 {
