@@ -101,7 +101,7 @@ public class NearstEnemyFinder : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-
+        NearEnemy.RemoveAll(item => item.enemyGameObj == other.gameObject);
     }
 
     //used to find the angel between the nearst enemy and the player
