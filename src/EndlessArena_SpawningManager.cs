@@ -226,7 +226,7 @@ public class EndlessArena_SpawningManager : MonoBehaviour {
         // The special enemies are worked through from index 5 down to 0, so the later entries use
         // the budget first.
         tempEnemy = SpecialEnemies[5];
-        if (tempEnemy.waveIdToStartAppearing <= specialEnemyMileStone)
+        if (isSpecialWave && tempEnemy.waveIdToStartAppearing <= specialEnemyMileStone)
         {
             maxToSpawn = (int)Mathf.Min(tempEnemy.maxPerWave, weight / tempEnemy.weight);
             // The count rises by one for each milestone after the type first shows up, capped by
@@ -238,7 +238,7 @@ public class EndlessArena_SpawningManager : MonoBehaviour {
         }
 
         tempEnemy = SpecialEnemies[4];
-        if (tempEnemy.waveIdToStartAppearing <= specialEnemyMileStone)
+        if (isSpecialWave && tempEnemy.waveIdToStartAppearing <= specialEnemyMileStone)
         {
             maxToSpawn = (int)Mathf.Min(tempEnemy.maxPerWave, weight / tempEnemy.weight);
             waveEnemies.nMediumArchers = Mathf.Clamp(specialEnemyMileStone - tempEnemy.waveIdToStartAppearing + 1, 0, maxToSpawn);
@@ -248,7 +248,7 @@ public class EndlessArena_SpawningManager : MonoBehaviour {
         }
 
         tempEnemy = SpecialEnemies[3];
-        if (tempEnemy.waveIdToStartAppearing <= specialEnemyMileStone)
+        if (isSpecialWave && tempEnemy.waveIdToStartAppearing <= specialEnemyMileStone)
         {
             maxToSpawn = (int)Mathf.Min(tempEnemy.maxPerWave, weight / tempEnemy.weight);
             waveEnemies.nBigChargers = Mathf.Clamp(specialEnemyMileStone - tempEnemy.waveIdToStartAppearing + 1, 0, maxToSpawn);
@@ -258,7 +258,7 @@ public class EndlessArena_SpawningManager : MonoBehaviour {
         }
 
         tempEnemy = SpecialEnemies[2];
-        if (tempEnemy.waveIdToStartAppearing <= specialEnemyMileStone)
+        if (isSpecialWave && tempEnemy.waveIdToStartAppearing <= specialEnemyMileStone)
         {
             maxToSpawn = (int)Mathf.Min(tempEnemy.maxPerWave, weight / tempEnemy.weight);
             waveEnemies.nMediumStabbers = Mathf.Clamp(specialEnemyMileStone - tempEnemy.waveIdToStartAppearing + 1, 0, maxToSpawn);
@@ -268,7 +268,7 @@ public class EndlessArena_SpawningManager : MonoBehaviour {
         }
 
         tempEnemy = SpecialEnemies[1];
-        if (tempEnemy.waveIdToStartAppearing <= specialEnemyMileStone)
+        if (isSpecialWave && tempEnemy.waveIdToStartAppearing <= specialEnemyMileStone)
         {
             maxToSpawn = (int)Mathf.Min(tempEnemy.maxPerWave, weight / tempEnemy.weight);
             waveEnemies.nBigGuys = Mathf.Clamp(specialEnemyMileStone - tempEnemy.waveIdToStartAppearing + 1, 0, maxToSpawn);
@@ -278,7 +278,7 @@ public class EndlessArena_SpawningManager : MonoBehaviour {
         }
 
         tempEnemy = SpecialEnemies[0];
-        if (tempEnemy.waveIdToStartAppearing <= specialEnemyMileStone)
+        if (isSpecialWave && tempEnemy.waveIdToStartAppearing <= specialEnemyMileStone)
         {
             maxToSpawn = (int)Mathf.Min(tempEnemy.maxPerWave, weight / tempEnemy.weight);
             waveEnemies.nMediumChargers = Mathf.Clamp(specialEnemyMileStone - tempEnemy.waveIdToStartAppearing + 1, 0, maxToSpawn);

@@ -112,7 +112,7 @@ public class ArenaTests : SceneTest
         Run(7);
         Assert.Equal("charger charger charger stabber", Names());
         Assert.Equal("BigCharger MediumArcher MediumBigGuy", NextWave());
-        NextWave();
+        Assert.Equal("charger charger charger charger charger stabber archer", NextWave());
         Assert.Equal("archer MediumCharger BigCharger MediumArcher MediumArcher MediumBigGuy", NextWave());
     }
 }
