@@ -68,7 +68,7 @@ public abstract class SceneTest
 
     public class Hero
     {
-        public GameObject go, shield, bow, dangerZone, finder, trail, arrowPos, arrow, shockWave, shockEffect;
+        public GameObject go, shield, bow, dangerZone, finder, trail;
         public PlayerManager pm;
         public InputManager input;
         public Animator anim;
@@ -99,8 +99,8 @@ public abstract class SceneTest
         h.sword = h.pm.mainAttackObject = sword.AddComponent<AttackObject>();
         h.shield = h.pm.KnightShieldObj = Go("Shield", h.go);
         h.bow = h.pm.ArcherBow = Go("Bow", h.go);
-        h.arrowPos = h.pm.ArcherArrowSpwonPos = Go("ArrowPos", h.go);
-        h.arrowPos.transform.localPosition = new Vector3(0, 1, 1);
+        h.pm.ArcherArrowSpwonPos = Go("ArrowPos", h.go);
+        h.pm.ArcherArrowSpwonPos.transform.localPosition = new Vector3(0, 1, 1);
         h.dangerZone = Go("DangerZone", h.go);
         h.dangerZone.AddComponent<SphereCollider>();
         h.dangerZone.AddComponent<DangerZone>();
@@ -109,16 +109,16 @@ public abstract class SceneTest
         h.finder.AddComponent<SphereCollider>();
         h.finder.AddComponent<NearstEnemyFinder>();
         h.finder.SetActive(false);
-        h.arrow = h.pm.archerArrowObj = Prefab("Arrow");
-        h.arrow.AddComponent<SphereCollider>();
-        ProjectileObjectMoition flight = h.arrow.AddComponent<ProjectileObjectMoition>();
+        GameObject arrow = h.pm.archerArrowObj = Prefab("Arrow");
+        arrow.AddComponent<SphereCollider>();
+        ProjectileObjectMoition flight = arrow.AddComponent<ProjectileObjectMoition>();
         flight.InitialVelocity = 10;
         flight.gravitiy = 2;
-        Go("Shaft", h.arrow);
-        h.shockWave = h.pm.knightShieldKbObj = Prefab("ShieldWave");
-        h.shockWave.AddComponent<Rigidbody>();
-        h.shockWave.AddComponent<AttackObject>();
-        h.shockEffect = h.pm.ShockWaveObj = Prefab("ShockWaveEffect");
+        Go("Shaft", arrow);
+        h.pm.knightShieldKbObj = Prefab("ShieldWave");
+        h.pm.knightShieldKbObj.AddComponent<Rigidbody>();
+        h.pm.knightShieldKbObj.AddComponent<AttackObject>();
+        h.pm.ShockWaveObj = Prefab("ShockWaveEffect");
         h.pm._currplayerclass = playerClass;
         h.pm.Speed = 4;
         h.pm.AttackDamage = 5;
