@@ -14,7 +14,7 @@ static class Program
     static GameObject Make(string name, GameObject parent = null, string tag = "Untagged")
     {
         GameObject go = new GameObject(name) { tag = tag };
-        if (parent != null) go.transform.SetParent(parent.transform);
+        if (parent != null) go.transform.parent = parent.transform;
         else go.SetActive(false);
         return go;
     }
@@ -51,13 +51,13 @@ static class Program
         player.mainAttackObject = sword.AddComponent<AttackObject>();
         player.KnightShieldObj = Make("Shield", hero);
         player.ArcherBow = Make("Bow", hero);
-        foreach (string zone in new[] { "DangerZone", "NearstEnemyFinder" })
-        {
-            GameObject child = Make(zone, hero);
-            child.AddComponent<SphereCollider>();
-            child.AddComponent(Type.GetType(zone + ", Assembly-CSharp"));
-            child.SetActive(false);
-        }
+        GameObject zone = Make("DangerZone", hero), finder = Make("NearstEnemyFinder", hero);
+        zone.AddComponent<SphereCollider>();
+        zone.AddComponent<DangerZone>();
+        finder.AddComponent<SphereCollider>();
+        finder.AddComponent<NearstEnemyFinder>();
+        zone.SetActive(false);
+        finder.SetActive(false);
 
         GameObject cam = Make("Main Camera", null, "MainCamera");
         cam.AddComponent<Camera>();

@@ -341,9 +341,9 @@ namespace UnityEngine
         public static float time { get { return (float)timeValue; } }
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
+        internal static float unscaledTime { get; set; }
         public static float timeScale { get; set; } = 1;
-        public static int frameCount { get; internal set; }
+        internal static int frameCount { get; set; }
     }
 
     public static class Input
@@ -361,7 +361,6 @@ namespace UnityEngine
         internal static void Release() { axes.Clear(); buttons.Clear(); keys.Clear(); }
 
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0; }
-        public static bool GetButton(string buttonName) { return buttons.TryGetValue(buttonName, out var s) && s.down; }
         public static bool GetButtonDown(string buttonName) { return buttons.TryGetValue(buttonName, out var s) && s.down && s.frame == Time.frameCount; }
         public static bool GetButtonUp(string buttonName) { return buttons.TryGetValue(buttonName, out var s) && !s.down && s.frame == Time.frameCount; }
         public static bool GetKey(KeyCode key) { return keys.TryGetValue(key, out var s) && s.down; }

@@ -12,7 +12,6 @@ namespace UnityEngine
     public enum KeyCode { None, C, LeftShift }
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum CollisionFlags { None }
 
     public class Sprite : Object { }
     public class RuntimeAnimatorController : Object { }
@@ -135,10 +134,9 @@ namespace UnityEngine
 
     public class CharacterController : Collider
     {
-        public CollisionFlags Move(Vector3 motion)
+        public void Move(Vector3 motion)
         {
             transform.position += motion;
-            return CollisionFlags.None;
         }
         public bool SimpleMove(Vector3 speed)
         {
@@ -202,12 +200,8 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out object v) && v is int ? (int)v : defaultValue; }
         public static void SetInt(string key, int value) { values[key] = value; }
-        public static float GetFloat(string key, float defaultValue = 0) { return values.TryGetValue(key, out object v) && v is float ? (float)v : defaultValue; }
-        public static void SetFloat(string key, float value) { values[key] = value; }
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out object v) && v is string ? (string)v : defaultValue; }
         public static void SetString(string key, string value) { values[key] = value; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
     }
 

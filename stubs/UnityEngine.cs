@@ -97,7 +97,6 @@ namespace UnityEngine
             return Engine.AllObjects().Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.components).FirstOrDefault(c => type.IsInstanceOfType(c));
         }
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
     }
 
     public class ScriptableObject : Object { }
@@ -109,7 +108,6 @@ namespace UnityEngine
         internal bool keepOnLoad;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -148,7 +146,7 @@ namespace UnityEngine
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-        public Component AddComponent(Type type)
+        internal Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
@@ -259,7 +257,7 @@ namespace UnityEngine
         public static void print(object message) { Debug.Log(message); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 localPositionValue;
         internal Quaternion localRotationValue = Quaternion.identity;
@@ -279,10 +277,10 @@ namespace UnityEngine
         }
 
         public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; } }
-        public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; } }
+        internal Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; } }
         public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; } }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return parentValue == null ? localScaleValue : Vector3.Scale(parentValue.lossyScale, localScaleValue); }
         }
@@ -296,17 +294,16 @@ namespace UnityEngine
             get { return parentValue == null ? localRotationValue : parentValue.rotation * localRotationValue; }
             set { localRotationValue = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
         public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
         public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
 
         public Transform parent { get { return parentValue; } set { SetParent(value); } }
-        public Transform root { get { return parentValue == null ? this : parentValue.root; } }
+        internal Transform root { get { return parentValue == null ? this : parentValue.root; } }
         public int childCount { get { return children.Count; } }
 
-        public void SetParent(Transform newParent, bool worldPositionStays = true)
+        internal void SetParent(Transform newParent, bool worldPositionStays = true)
         {
             Vector3 p = position, s = lossyScale;
             Quaternion r = rotation;
@@ -331,20 +328,17 @@ namespace UnityEngine
             }
             return t;
         }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
-        public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 s = lossyScale, l = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(l.x / s.x, l.y / s.y, l.z / s.z);
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public void Translate(Vector3 translation) { position += TransformDirection(translation); }
-        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
-        public void Rotate(Vector3 eulers) { localRotationValue = localRotationValue * Quaternion.Euler(eulers); }
+        public void Rotate(float xAngle, float yAngle, float zAngle) { localRotationValue = localRotationValue * Quaternion.Euler(xAngle, yAngle, zAngle); }
         public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 worldPosition)
         {

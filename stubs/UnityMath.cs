@@ -34,7 +34,7 @@ namespace UnityEngine
         }
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) { return a + (b - a) * t; }
+        internal static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) { return a + (b - a) * t; }
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
             Vector3 d = target - current;
@@ -85,7 +85,7 @@ namespace UnityEngine
 
         public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        internal static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             Vector3 n = axis.normalized;
             double half = angle * Mathf.Deg2Rad / 2;
@@ -98,19 +98,6 @@ namespace UnityEngine
             return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
         }
         public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
-
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                float sx = Mathf.Clamp(2 * (w * x - y * z), -1, 1);
-                float ex = (float)Math.Asin(sx) * Mathf.Rad2Deg;
-                float ey = (float)Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y)) * Mathf.Rad2Deg;
-                float ez = (float)Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z)) * Mathf.Rad2Deg;
-                return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
-            }
-        }
-        static float Wrap(float a) { return a < 0 ? a + 360 : a; }
 
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
@@ -152,7 +139,7 @@ namespace UnityEngine
             return q.Normalized();
         }
 
-        public static Quaternion FromToRotation(Vector3 from, Vector3 to)
+        internal static Quaternion FromToRotation(Vector3 from, Vector3 to)
         {
             Vector3 axis = Vector3.Cross(from, to);
             float angle = Vector3.Angle(from, to);
@@ -164,16 +151,11 @@ namespace UnityEngine
             return AngleAxis(angle, axis);
         }
 
-        public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
-        public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return d > 0.999999f ? 0 : (float)Math.Acos(d) * 2 * Mathf.Rad2Deg;
-        }
+        internal static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+        static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
+        static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
         {
             float d = Dot(a, b);
             if (d < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
@@ -182,12 +164,6 @@ namespace UnityEngine
             double theta = Math.Acos(d), sin = Math.Sin(theta);
             float wa = (float)(Math.Sin((1 - t) * theta) / sin), wb = (float)(Math.Sin(t * theta) / sin);
             return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-        }
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return Slerp(a, b, t); }
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            return angle == 0 ? to : SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
         }
 
         Quaternion Normalized()
@@ -234,13 +210,11 @@ namespace UnityEngine
         public static float Sin(float v) { return (float)Math.Sin(v); }
         public static float Cos(float v) { return (float)Math.Cos(v); }
         public static float Acos(float v) { return (float)Math.Acos(v); }
-        public static float Sqrt(float v) { return (float)Math.Sqrt(v); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float MoveTowards(float current, float target, float maxDelta)
+        internal static float MoveTowards(float current, float target, float maxDelta)
         {
             return Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
         }
-        public static bool Approximately(float a, float b) { return Math.Abs(a - b) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1e-6f); }
     }
 
     public struct Color

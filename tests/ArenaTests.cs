@@ -45,11 +45,13 @@ public class ArenaTests : SceneTest
         return spawner;
     }
 
-    string Names() { return string.Join(" ", spawned.Cast<Transform>().Select(t => t.name)); }
+    Transform[] Spawned() { return Enumerable.Range(0, spawned.childCount).Select(spawned.GetChild).ToArray(); }
+
+    string Names() { return string.Join(" ", Spawned().Select(t => t.name)); }
 
     string NextWave()
     {
-        foreach (Transform t in spawned) t.GetComponent<EnemyAI>().HitPoints = 0;
+        foreach (Transform t in Spawned()) t.GetComponent<EnemyAI>().HitPoints = 0;
         Run(16);
         return Names();
     }
@@ -71,7 +73,7 @@ public class ArenaTests : SceneTest
         Assert.Equal("charger charger stabber", Names());
         Assert.Equal(Vector3.one * 1.2f, stabber.localScale);
         Assert.Equal(12, stabber.GetComponent<EnemyAI>().HitPoints, 3);
-        Assert.All(spawned.Cast<Transform>(), t => Assert.Equal(20, t.position.magnitude, 3));
+        Assert.All(Spawned(), t => Assert.Equal(20, t.position.magnitude, 3));
     }
 
     [Fact]

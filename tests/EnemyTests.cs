@@ -114,9 +114,9 @@ public class EnemyTests : SceneTest
         Assert.InRange(range, 7.5f, 8);
         Assert.Null(manager.GetRangedTarget(null));
         Engine.Run(0.18f);
-        Assert.Null(Object.FindObjectOfType<ProjectileObjectMoition>());
+        Assert.Null(Object.FindObjectOfType(typeof(ProjectileObjectMoition)));
         Engine.Step();
-        ProjectileObjectMoition arrow = Object.FindObjectOfType<ProjectileObjectMoition>();
+        ProjectileObjectMoition arrow = (ProjectileObjectMoition)Object.FindObjectOfType(typeof(ProjectileObjectMoition));
         Assert.Same(e.gameObject, arrow.Shooter);
         Assert.Equal(e.Weapon.transform.position, arrow.transform.position);
         AudioSource audio = e.GetComponent<AudioSource>();

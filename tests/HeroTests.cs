@@ -105,7 +105,7 @@ public class HeroTests : SceneTest, IDisposable
         Engine.SetAxis("Vertical", 0);
         Engine.SetAxis("Horizontal", 1);
         Run(0.2f);
-        Assert.Equal(30, go.transform.eulerAngles.y, 1);
+        Assert.Equal(30, Vector3.Angle(Vector3.forward, go.transform.forward), 1);
         Assert.Equal(new[] { "StartMoving", "EndMoving" }, raised);
         PlayerManager.CurrPlayerState = PlayerState.Stund;
         Engine.SetAxis("Vertical", 1);
@@ -184,9 +184,9 @@ public class HeroTests : SceneTest, IDisposable
         Engine.Step();
         Press("Attack");
         Run(0.28f);
-        Assert.Null(Object.FindObjectOfType<ProjectileObjectMoition>());
+        Assert.Null(Object.FindObjectOfType(typeof(ProjectileObjectMoition)));
         Run(0.02f);
-        ProjectileObjectMoition arrow = Object.FindObjectOfType<ProjectileObjectMoition>();
+        ProjectileObjectMoition arrow = (ProjectileObjectMoition)Object.FindObjectOfType(typeof(ProjectileObjectMoition));
         Near(new Vector3(1, 1, 0), arrow.transform.position);
         AudioSource audio = h.go.GetComponent<AudioSource>();
         Assert.True(audio.isPlaying && audio.clip.name == "Part 1");
@@ -212,9 +212,9 @@ public class HeroTests : SceneTest, IDisposable
         Engine.Step();
         Press("Attack", 0.3f);
         Run(0.08f);
-        Assert.Null(Object.FindObjectOfType<Rigidbody>());
+        Assert.Null(Object.FindObjectOfType(typeof(Rigidbody)));
         Run(0.02f);
-        Rigidbody wave = Object.FindObjectOfType<Rigidbody>();
+        Rigidbody wave = (Rigidbody)Object.FindObjectOfType(typeof(Rigidbody));
         Near(new Vector3(0, 0, -4), wave.velocity);
         AttackObject atk = wave.GetComponent<AttackObject>();
         Assert.True(atk.DoesStun && !atk.DoesKnockBack && atk.StunDuration == 5 && atk.AttackDamage == 0);

@@ -57,12 +57,12 @@ public class SaveTests : SceneTest
         GameManager gm = Game("Sword", "Bow");
         Engine.Step();
         Assert.Equal((5, -1, 12), (gm.Dates, gm.LevelsScore[0], gm.GoldCoins));
-        Assert.False(PlayerPrefs.HasKey("Language") || gm.weapons[0].isOwned);
+        Assert.False(PlayerPrefs.GetInt("Language", -1) != -1 || gm.weapons[0].isOwned);
         gm.SilverCoins = 7;
         gm.CurrentPlayerClass = PlayerClass.Tank;
         Assert.Equal((7, 2), (gm.SilverCoins, PlayerPrefs.GetInt("CurrentPlayerClass")));
         Assert.Equal(PlayerClass.Tank, gm.CurrentPlayerClass);
-        PlayerPrefs.DeleteKey("dates");
+        PlayerPrefs.DeleteAll();
         Assert.Equal(1, gm.Dates);
     }
 
@@ -143,7 +143,7 @@ public class SaveTests : SceneTest
         oasis.resetPlants();
         Assert.All(status, s => Assert.Equal(Oasis_Consts.PlantHere, s.text));
         Assert.Equal("0 0", rewards.datesText.text + " " + rewards.seedsText.text);
-        Assert.False(PlayerPrefs.HasKey("GoldCoins"));
+        Assert.Equal(-1, PlayerPrefs.GetInt("GoldCoins", -1));
     }
 
     [Fact]
@@ -155,7 +155,7 @@ public class SaveTests : SceneTest
         Engine.Scenes["Test_MainMenu"] = () => { };
         oasis.Exit();
         Run(1);
-        Assert.Equal(0, Time.frameCount);
+        Assert.Equal(0, Time.time);
         oasis.BackToMainMenu();
         Engine.Step();
         Assert.Equal("Test_MainMenu", Application.loadedLevelName);

@@ -24,7 +24,7 @@ public abstract class SceneTest
     public static GameObject Go(string name, GameObject parent = null, string tag = null)
     {
         GameObject go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent.transform);
+        if (parent != null) go.transform.parent = parent.transform;
         else go.SetActive(false);
         if (tag != null) go.tag = tag;
         return go;
