@@ -33,7 +33,6 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.unscaledDeltaTime = seconds;
-            Time.unscaledTime += seconds;
             Time.deltaTime = seconds * Time.timeScale;
             Time.timeValue += Time.deltaTime;
 
@@ -85,7 +84,7 @@ namespace UnityEngine
             ResetPhase?.Invoke();
             Input.Release();
             PlayerPrefs.DeleteAll();
-            Time.timeValue = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0;
+            Time.timeValue = Time.deltaTime = Time.unscaledDeltaTime = 0;
             Time.frameCount = 0;
             Time.timeScale = 1;
             Application.loadedLevelName = "";
@@ -341,7 +340,6 @@ namespace UnityEngine
         public static float time { get { return (float)timeValue; } }
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        internal static float unscaledTime { get; set; }
         public static float timeScale { get; set; } = 1;
         internal static int frameCount { get; set; }
     }

@@ -13,7 +13,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public class RequireComponent : Attribute
     {
-        public Type m_Type0;
+        internal Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
     }
 
@@ -116,7 +116,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelfValue; } }
         public bool activeInHierarchy
         {

@@ -28,7 +28,7 @@ namespace UnityEngine
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
         public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
-        public static Vector3 Cross(Vector3 a, Vector3 b)
+        internal static Vector3 Cross(Vector3 a, Vector3 b)
         {
             return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         }
@@ -195,13 +195,13 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
-        public const float Deg2Rad = PI / 180f;
+        internal const float PI = (float)Math.PI;
+        internal const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
 
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
-        public static float Clamp01(float v) { return Clamp(v, 0, 1); }
+        internal static float Clamp01(float v) { return Clamp(v, 0, 1); }
         public static float Min(float a, float b) { return a < b ? a : b; }
         public static int Min(int a, int b) { return a < b ? a : b; }
         public static float Max(float a, float b) { return a > b ? a : b; }
