@@ -126,6 +126,9 @@ public class EnemyAI : MonoBehaviour
     {
         if (OnEnemyDead != null)
             OnEnemyDead(gameObject);
+        QuestTrigger questTrigger = GetComponent<QuestTrigger>();
+        if (questTrigger != null)
+            questTrigger.UpdateQuestItemStates();
         Destroy(gameObject, 3f);
     }
 }

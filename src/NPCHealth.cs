@@ -6,6 +6,10 @@ public class NPCHealth : MonoBehaviour {
     protected float CurrHealth = 10;
     private float Cooldown = 1;
     private float Interval = 1;
+    private void Start()
+    {
+        CurrHealth = MaxHealth;
+    }
     private void Update()
     {
         // The health percentage only shows on the quest line after the main quest passes step 1.

@@ -461,7 +461,7 @@ public class PlayerManager : MonoBehaviour {
             {
                 if (atk.DoesStun)
                 {
-
+                    Raise_PlayerTakeHeavyHit(atk.StunDuration);
                 }
                 else if (atk.DoesKnockBack)
                 {

@@ -7,6 +7,7 @@ namespace UnityEngine
     public struct Vector3
     {
         public float x, y, z;
+        const float kEpsilon = 1e-5f;
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public Vector3(float x, float y) : this(x, y, 0) { }
@@ -22,7 +23,7 @@ namespace UnityEngine
         public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
         public Vector3 normalized
         {
-            get { float m = magnitude; return m > 1e-5f ? this / m : zero; }
+            get { float m = magnitude; return m > kEpsilon ? this / m : zero; }
         }
         public void Normalize() { this = normalized; }
 
@@ -58,7 +59,7 @@ namespace UnityEngine
             if (current.sqrMagnitude < 1e-12f || target.sqrMagnitude < 1e-12f || angle < 1e-4f)
                 return target.normalized * length;
             Vector3 axis = Cross(current, target);
-            if (axis.sqrMagnitude < 1e-12f)
+            if (axis.magnitude <= kEpsilon)
                 axis = Cross(current, Math.Abs(current.normalized.y) < 0.9f ? up : right);
             float step = Math.Min(angle, maxRadiansDelta * Mathf.Rad2Deg);
             return (Quaternion.AngleAxis(step, axis) * current.normalized) * length;

@@ -253,7 +253,15 @@ public class HeroTests : SceneTest, IDisposable
         Assert.False(Col(blade).enabled);
         Hit(h.go.transform, "PlayerWeapon", 3);
         Assert.Equal(7, h.pm.CurrHealth);
-        Hit(h.go.transform, "EnemyWeapon", 7);
+        Send(h.go.transform, "OnTriggerEnter", Col(Weapon("EnemyWeapon", 2, true, 1)));
+        Assert.True(h.anim.GetBool("IsStunned") && h.anim.GetBool("LightHitTrigger"));
+        Run(0.9f);
+        Press("Attack");
+        Assert.False(h.anim.GetBool("Attack1Trigger"));
+        Run(0.2f);
+        Press("Attack");
+        Assert.True(h.anim.GetBool("Attack1Trigger"));
+        Hit(h.go.transform, "EnemyWeapon", 5);
         Assert.Equal(0, ratio);
         Assert.Equal(1, raised.Count(n => n == "PlayerDied"));
     }

@@ -185,12 +185,21 @@ public class StoryTests : SceneTest
     {
         QuestScene();
         Talk(giver, "Free them");
-        QuestTrigger guard = Go("Guard").AddComponent<QuestTrigger>();
-        guard.QuestName = "Free";
-        guard.UpdateQuestItemStates();
+        Manager(h.go);
+        h.sword.AttackDamage = 10;
+        System.Action kill = () =>
+        {
+            ArcherEnemy guard = Enemy<ArcherEnemy>(new Vector3(0, 0, -15), null, false);
+            guard.gameObject.AddComponent<QuestTrigger>().QuestName = "Free";
+            guard.gameObject.SetActive(true);
+            Engine.Step();
+            Send(guard, "OnTriggerEnter", Col(h.sword));
+            Run(0.1f);
+        };
+        kill();
         Send(slave, "OnTriggerEnter", Col(h.pm));
         Assert.False(tm.container.activeSelf);
-        guard.UpdateQuestItemStates();
+        kill();
         Talk(giver, "Hurry");
         Talk(slave, "We are free");
         Talk(giver, "Thanks");
@@ -205,6 +214,7 @@ public class StoryTests : SceneTest
         Text line = go.AddComponent<UIFlowManager>().MainQuestText = Go("Line", go).AddComponent<Text>();
         flow.MainQuest = new FlowQuest { CurrentStep = 1, StepTexts = new[] { "", "Meet", "Escort" } };
         NPCHealth npc = Go("Npc", go).AddComponent<NPCHealth>();
+        npc.MaxHealth = 8;
         go.SetActive(true);
         Run(1.5f);
         Assert.Equal("", line.text);
@@ -216,13 +226,15 @@ public class StoryTests : SceneTest
         Collider hit = Col(Weapon("EnemyWeapon", 1));
         Send(npc, "OnTriggerEnter", Col(Weapon("PlayerWeapon", 1)));
         Send(npc, "OnTriggerEnter", hit);
-        Assert.Equal("90", line.text);
+        Assert.Equal("87.5", line.text);
         Run(1);
-        Assert.Equal("90 %", line.text);
+        Assert.Equal("87.5 %", line.text);
         int deaths = 0;
         System.Action died = () => deaths++;
         PlayerManager.Event_PlayerDied += died;
-        for (int i = 0; i < 9; i++) Send(npc, "OnTriggerEnter", hit);
+        for (int i = 0; i < 6; i++) Send(npc, "OnTriggerEnter", hit);
+        Assert.Equal(0, deaths);
+        Send(npc, "OnTriggerEnter", hit);
         PlayerManager.Event_PlayerDied -= died;
         Assert.Equal(1, deaths);
     }
@@ -271,14 +283,14 @@ public class StoryTests : SceneTest
     [Fact]
     public void ArrowSkipsNearTargetsAndLooksAgainOnceReached()
     {
-        Arrow(new Vector3(0, 0, 6), new Vector3(0, 0, -20));
+        Arrow(new Vector3(0, 0, 6), new Vector3(-20, 0, 0));
         targets[0].gameObject.SetActive(true);
         Run(2.2f);
         Assert.False(mesh.enabled);
         targets[0].gameObject.SetActive(false);
         targets[1].gameObject.SetActive(true);
         Run(2);
-        Points(new Vector3(0, 0, -2.1f), Vector3.back);
+        Points(new Vector3(-2.1f, 0, 0), -Vector3.right);
         ArrowSystem.Raise_OnTargetReached();
         Run(0.6f);
         Assert.False(mesh.enabled);
