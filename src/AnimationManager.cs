@@ -131,6 +131,10 @@ public class AnimationManager : MonoBehaviour {
     void InputManager_Event_HeavyAttack()
     {
         StopAllCoroutines();
+        // The chain window and the layer fade stopped here end as they would have.
+        canChain = false;
+        _characterAnimator.SetBool("CanChainBool", false);
+        _characterAnimator.SetLayerWeight(1, 0);
         if (PlayerManager.CurrPlayerClass == PlayerClass.Archer)
         {
             _characterAnimator.SetTrigger("SpecialAttack1Trigger");

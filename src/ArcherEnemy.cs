@@ -154,6 +154,7 @@ public class ArcherEnemy : EnemyAI
             GameObject.FindGameObjectWithTag("MainCamera").GetComponent<SmoothFollow>().Shake(0.15f, 0.15f);//shake camera
             GameObject.FindGameObjectWithTag("MainCamera").GetComponent<SmoothFollow>().PauseFrameCall(0.05f);//Camera pause shake
             other.enabled = false;//disable the trigger of the weapon until the next attack
+            CancelInvoke("ShootArrow");
             anim.SetBool("Moving", false);
             anim.SetBool("Running", false);
             EnemyManager.instance.ReturnTarget(targetTransform);
@@ -182,7 +183,7 @@ public class ArcherEnemy : EnemyAI
             FlyingText.transform.position = new Vector3(transform.position.x, transform.position.y + 10, transform.position.z);
             FlyingText.transform.rotation = Quaternion.Euler(260, 0, 0);
             FlyingText.GetComponentInChildren<UnityEngine.UI.Text>().color = Color.red;
-            FlyingText.GetComponentInChildren<UnityEngine.UI.Text>().text = "" + 10;//inflict damage
+            FlyingText.GetComponentInChildren<UnityEngine.UI.Text>().text = "" + attackObj.AttackDamage;//inflict damage
             FlyingText.SetActive(true);
             //healthbar
             HitPoints -= attackObj.AttackDamage;

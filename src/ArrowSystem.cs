@@ -92,8 +92,9 @@ public class ArrowSystem : MonoBehaviour
         {
             targetDir = target.position - transform.position;
 
-            if (targetDir.magnitude < 8)
+            if ((target.position - player.transform.position).magnitude < 8)
             {
+                isArrowOn = false;
                 FadeOut();
             }
 

@@ -175,10 +175,12 @@ public class BGMusicManager : MonoBehaviour {
 			if( play )
 			{
 				// Started by name so StopCoroutine by name can reach it.
+				StopCoroutine("fadeOutBossMusic");
 				StartCoroutine("fadeInBossMusic");
 			}
 			else
 			{
+				StopCoroutine("fadeInBossMusic");
 				StartCoroutine("fadeOutBossMusic");
 			}
 		}
@@ -208,7 +210,8 @@ public class BGMusicManager : MonoBehaviour {
 	IEnumerator fadeOutBossMusic()
 	{
 		// The background loop restarts at the start of the fade-out, so it rises back as boss
-		// music falls.
+		// music falls; a loop still running from before the fade-in ended is stopped first.
+		StopCoroutine( coroutine_loopMusic );
 		StartCoroutine( coroutine_loopMusic );
 
 		float tempDuration = Time.time+fadeDuration;
@@ -267,9 +270,10 @@ public class BGMusicManager : MonoBehaviour {
 	{
 		float tempDuration = Time.time+fadeDuration;
 		float oldVolume = myAudioSources[B_0].volume;
+		float fightVolume = myAudioSources[B_2].volume;
 		while( tempDuration > Time.time )
 		{
-			myAudioSources[B_2].volume = ( tempDuration - Time.time ) / fadeDuration;
+			myAudioSources[B_2].volume = ( tempDuration - Time.time ) / fadeDuration * fightVolume;
 
 			// Same offset for the background source when it rises back after the fight.
 			myAudioSources[B_0].volume = ( Time.time+fadeDuration-tempDuration ) / fadeDuration + oldVolume;

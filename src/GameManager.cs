@@ -212,9 +212,8 @@ public class GameManager : MonoBehaviour {
                 BuyWeapon(weapons[0]);
             }
             PlayerPrefs.SetInt("Language", 1);
+            Dates = 5;
         }
-        // This runs on every launch, not only the first.
-        Dates = 5;
     }
 
 

@@ -122,8 +122,6 @@ public class InputManager : MonoBehaviour
                 // StartMoving again.
                 isMoving = false;
                 isHoldingAttackBtn = false;
-                // The hold time resets only on a release while in danger. A press held through
-                // leaving danger keeps its time.
                 attackBtnDeltaTime = 0;
             }
             #endregion
@@ -141,6 +139,10 @@ public class InputManager : MonoBehaviour
             // and releases Eagle Eye.
             if (CnControls.CnInputManager.GetButtonUp("Attack"))
             {
+                // A press held through leaving danger ends here, with its lock and hold time.
+                PlayerManager.isLocking = false;
+                isHoldingAttackBtn = false;
+                attackBtnDeltaTime = 0;
                 Raise_interactionBtn();
             }
             if (CnControls.CnInputManager.GetButtonDown("Utility"))

@@ -19,7 +19,7 @@ public class KnockBackEnemyBoss : EnemyAI
     {
         // Counts down in scaled seconds; both the spike stun and the damage taken wait until it
         // reaches zero, so a hit cannot count twice within one second.
-        DamageCooldown -= Time.deltaTime * Time.timeScale;
+        DamageCooldown -= Time.deltaTime;
         base.Update();
     }
     protected override void IdleState()

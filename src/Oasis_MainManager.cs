@@ -18,9 +18,8 @@ public class Oasis_MainManager : MonoBehaviour
 
     public void resetPlants()
     {
-        // Wipes every PlayerPrefs key, including the "Music" and "SFX" settings and level scores,
-        // not just Oasis data.
-        PlayerPrefs.DeleteAll();
+        PlayerPrefs.DeleteKey(Oasis_Consts.OasisKey_nDates);
+        PlayerPrefs.DeleteKey(Oasis_Consts.OasisKey_nSeeds);
         // Each child of plantingPosisions must carry Oasis_PlantCtrl. The reset, updateValues,
         // updateStatus order keeps the UI in step with the cleared data.
         for (int i = 0; i < plantingPosisions.childCount; i++)

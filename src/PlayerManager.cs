@@ -176,16 +176,16 @@ public class PlayerManager : MonoBehaviour {
                 // any window starts over.
                 if (!canChain)
                 {
-                    // This ends the running chain window, and also any pending BackToNormalState.
+                    // This ends the running chain window; a pending BackToNormalState still runs.
                     // CancelInvoke() drops every pending Invoke on this component, including
                     // slash, arrow and weapon-hiding calls.
-                    StopAllCoroutines();
+                    if (chainWindow != null) StopCoroutine(chainWindow);
                     CancelInvoke();
                     mainAttackObject.DoesKnockBack = false;
                     mainAttackObject.KnockBackDistance = 0;
                     mainAttackObject.AttackDamage = AttackDamage;
 
-                    StartCoroutine(COChainWindow(0.1f, 0.7f));
+                    chainWindow = StartCoroutine(COChainWindow(0.1f, 0.7f));
                     chain1 = true;
                     chain2 = false;
 
@@ -197,12 +197,12 @@ public class PlayerManager : MonoBehaviour {
                 }
                 else if (chain1)
                 {
-                    StopAllCoroutines();
+                    if (chainWindow != null) StopCoroutine(chainWindow);
                     CancelInvoke();
                     mainAttackObject.DoesKnockBack = false;
                     mainAttackObject.KnockBackDistance = 0;
                     mainAttackObject.AttackDamage = AttackDamage;
-                    StartCoroutine(COChainWindow(0.1f, 1f));
+                    chainWindow = StartCoroutine(COChainWindow(0.1f, 1f));
                     chain1 = false;
                     chain2 = true;
 
@@ -257,6 +257,7 @@ public class PlayerManager : MonoBehaviour {
     bool canChain = false;
     bool chain1 = false;
     bool chain2 = false;
+    Coroutine chainWindow;
 
     public IEnumerator COChainWindow(float timeToWindow, float chainLength)
     {
@@ -467,7 +468,7 @@ public class PlayerManager : MonoBehaviour {
                 {
                     CurrPlayerState = PlayerState.InAction;
                     InputManager.Raise_EndMoving();
-                    LeanTween.move(gameObject, gameObject.transform.position - gameObject.transform.forward * atk.AttackDamage, 0.3f).setEase(LeanTweenType.easeOutExpo);
+                    LeanTween.move(gameObject, gameObject.transform.position - gameObject.transform.forward * atk.KnockBackDistance, 0.3f).setEase(LeanTweenType.easeOutExpo);
                     StartCoroutine(BackToNormalState(0.5f));
                 }
             }

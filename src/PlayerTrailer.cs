@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 public class PlayerTrailer : MonoBehaviour 
 {
@@ -14,6 +15,7 @@ public class PlayerTrailer : MonoBehaviour
     int heightmapHeight;
 
     InputManager inputmanager;
+    readonly HashSet<int> paintedCells = new HashSet<int>();
 
 
     public ParticleSystem par;
@@ -65,24 +67,28 @@ public class PlayerTrailer : MonoBehaviour
     {
         if (InputManager.isMoving)
         {
-            // Maps the world offset to a grid index. A 500-unit terrain with width 513 and the
-            // player 250 in gives 256.5, which Convert.ToInt32 rounds to the even 256.
-            x = System.Convert.ToInt32(((transform.position.x - ter.transform.position.x) / terSizex * heightmapWidth));
-            y = System.Convert.ToInt32(((transform.position.z - ter.transform.position.z) / terSizey * heightmapHeight));
+            // Maps the world offset to a splat-map index. A 512-unit terrain with alphamap width 512
+            // and the player 256.5 in gives 256.5, which Convert.ToInt32 rounds to the even 256.
+            x = System.Convert.ToInt32(((transform.position.x - ter.transform.position.x) / terSizex * ter.terrainData.alphamapWidth));
+            y = System.Convert.ToInt32(((transform.position.z - ter.transform.position.z) / terSizey * ter.terrainData.alphamapHeight));
             StartCoroutine(testmaybe(x, y, ter.terrainData.GetAlphamaps(x, y, 1, 1)));
         }
     }
 
     /// <summary>
     /// The trail is temporary: the sample is painted after 0.05 s and the earlier sample is written
-    /// back 0.5 s later.
+    /// back 0.5 s later. Until then a cell takes no other sample, which could hold the paint itself.
     /// </summary>
     IEnumerator testmaybe(int x, int y, float[, ,] splat)
     {
+        int cell = y * ter.terrainData.alphamapWidth + x;
+        if (!paintedCells.Add(cell))
+            yield break;
         yield return new WaitForSeconds(0.05f);
         ter.terrainData.SetAlphamaps(x, y, tmp);
         yield return new WaitForSeconds(0.5f);
         ter.terrainData.SetAlphamaps(x, y, splat);
+        paintedCells.Remove(cell);
 
     }
 }

@@ -50,7 +50,7 @@ public class ProjectileObjectMoition : MonoBehaviour {
             // Turns the child's up axis along the flight path.
             arrow.up = CurrVelocity;
         }
-        transform.Translate(CurrVelocity * Time.deltaTime);
+        transform.Translate(CurrVelocity * Time.deltaTime, Space.World);
     }
 
     void OnTriggerEnter(Collider other)

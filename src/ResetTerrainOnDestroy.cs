@@ -18,6 +18,6 @@ public class ResetTerrainOnDestroy : MonoBehaviour {
     {
         Terrain = GetComponent<Terrain>();
         originalHeights = Terrain.terrainData.GetHeights(0, 0, Terrain.terrainData.heightmapWidth, Terrain.terrainData.heightmapHeight);
-        terrianOriginalAlphaMaps = Terrain.terrainData.GetAlphamaps(0, 0, Terrain.terrainData.heightmapWidth - 1, Terrain.terrainData.heightmapHeight - 1);
+        terrianOriginalAlphaMaps = Terrain.terrainData.GetAlphamaps(0, 0, Terrain.terrainData.alphamapWidth, Terrain.terrainData.alphamapHeight);
     }
 }

@@ -76,8 +76,9 @@ public class SFXsManager : MonoBehaviour {
 
 	public AudioClip getAudioClip( SFXsClip soundCode )
 	{
-		// Returns null while SFX are off. The enum values must be contiguous from 0.
-		return CanPlaySounds ? Clips[ (byte)(int)soundCode ] : null;
+		// Returns null while SFX are off or the clip is not listed yet. The enum values must be
+		// contiguous from 0.
+		return CanPlaySounds && (int)soundCode < Clips.Count ? Clips[ (byte)(int)soundCode ] : null;
 	}
     
 	public void playSFX( SFXsClip SFXCode )

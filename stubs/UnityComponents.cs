@@ -11,6 +11,7 @@ namespace UnityEngine
 {
     public enum KeyCode { None, C, LeftShift }
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum Space { World, Self }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     public class Sprite : Object { }
@@ -56,6 +57,8 @@ namespace UnityEngine
 
         public int heightmapWidth { get { return heights.GetLength(1); } }
         public int heightmapHeight { get { return heights.GetLength(0); } }
+        public int alphamapWidth { get { return alphamaps.GetLength(1); } }
+        public int alphamapHeight { get { return alphamaps.GetLength(0); } }
 
         public float[,] GetHeights(int xBase, int yBase, int width, int height)
         {
@@ -202,7 +205,8 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { values[key] = value; }
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out object v) && v is string ? (string)v : defaultValue; }
         public static void SetString(string key, string value) { values[key] = value; }
-        public static void DeleteAll() { values.Clear(); }
+        public static void DeleteKey(string key) { values.Remove(key); }
+        internal static void DeleteAll() { values.Clear(); }
     }
 
     public static class Random

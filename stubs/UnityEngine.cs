@@ -247,6 +247,7 @@ namespace UnityEngine
             return Engine.StartRoutine(this, (IEnumerator)Engine.Call(this, methodName, null), methodName);
         }
         public void StopCoroutine(string methodName) { Engine.StopRoutines(this, methodName); }
+        public void StopCoroutine(Coroutine routine) { routine.done = true; }
         public void StopAllCoroutines() { Engine.StopRoutines(this, null); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
@@ -337,6 +338,7 @@ namespace UnityEngine
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
         public void Translate(Vector3 translation) { position += TransformDirection(translation); }
+        public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.World ? translation : TransformDirection(translation); }
         public void Rotate(float xAngle, float yAngle, float zAngle) { localRotationValue = localRotationValue * Quaternion.Euler(xAngle, yAngle, zAngle); }
         public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 worldPosition)

@@ -79,6 +79,11 @@ public class AudioTests : SceneTest
         Assert.False(boss.isPlaying || music.IsPlayingBossMusic);
         Assert.True(background.volume > 0.98f);
         Assert.Equal(5, Played(background, 5).Count);
+        BossTrigger();
+        Engine.Run(5, 0.1f);
+        BossTrigger();
+        Engine.Run(10, 0.1f);
+        Assert.Equal(5, Played(background, 5).Count);
     }
 
     [Fact]

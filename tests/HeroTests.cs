@@ -133,6 +133,18 @@ public class HeroTests : SceneTest, IDisposable
         Press("Attack", 0.2f);
         Press("Utility");
         Assert.Equal(new[] { "LightAttack", "HeavyAttack", "LightAttack", "UtilityBtn" }, raised);
+        Engine.SetButton("Attack", true);
+        Engine.Step();
+        PlayerManager.Raise_DangerCleared(h.pm);
+        Run(1.5f);
+        Engine.SetButton("Attack", false);
+        Engine.Step();
+        Assert.False(PlayerManager.isLocking);
+        PlayerManager.Raise_PlayerInDanager(h.pm);
+        Run(0.4f);
+        raised.Clear();
+        Press("Attack");
+        Assert.Equal(new[] { "LightAttack" }, raised);
     }
 
     [Fact]
@@ -176,11 +188,32 @@ public class HeroTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void HeavyAttackClosesTheComboWindowAndTheArcherAimLayer()
+    {
+        Sfx();
+        Hero h = Player();
+        h.input.HeavyAttackTime = 0.2f;
+        Engine.Step();
+        Press("Attack");
+        Run(0.1f);
+        Press("Attack", 0.3f);
+        Run(1.5f);
+        Press("Attack");
+        Assert.False(h.anim.GetBool("Attack2Trigger") || h.anim.GetBool("CanChainBool"));
+        h.pm.setChatracterClassToArcher();
+        Run(1);
+        Press("Attack");
+        Press("Attack", 0.3f);
+        Run(1);
+        Assert.Equal(0, h.anim.GetLayerWeight(1));
+    }
+
+    [Fact]
     public void ArcherShootsAnArrowThatFliesFallsAndBreaksOnContact()
     {
         Sfx();
         Hero h = Player(PlayerClass.Archer);
-        h.go.transform.rotation = Quaternion.Euler(0, 90, 0);
+        h.go.transform.rotation = h.pm.archerArrowObj.transform.rotation = Quaternion.Euler(0, 90, 0);
         Engine.Step();
         Press("Attack");
         Run(0.28f);
@@ -273,7 +306,7 @@ public class HeroTests : SceneTest, IDisposable
         Engine.Step();
         Hit(h.go.transform, "EnemyWeapon", 2, true);
         Run(0.3f);
-        Assert.True(h.go.transform.position.z < -1);
+        Assert.Equal(-1.5f, h.go.transform.position.z, 2);
         Press("Attack");
         Assert.False(h.anim.GetBool("Attack1Trigger"));
         Run(0.2f);

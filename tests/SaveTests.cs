@@ -56,13 +56,13 @@ public class SaveTests : SceneTest
         PlayerPrefs.SetInt("GoldCoins", 12);
         GameManager gm = Game("Sword", "Bow");
         Engine.Step();
-        Assert.Equal((5, -1, 12), (gm.Dates, gm.LevelsScore[0], gm.GoldCoins));
+        Assert.Equal((2, -1, 12), (gm.Dates, gm.LevelsScore[0], gm.GoldCoins));
         Assert.False(PlayerPrefs.GetInt("Language", -1) != -1 || gm.weapons[0].isOwned);
         gm.SilverCoins = 7;
         gm.CurrentPlayerClass = PlayerClass.Tank;
         Assert.Equal((7, 2), (gm.SilverCoins, PlayerPrefs.GetInt("CurrentPlayerClass")));
         Assert.Equal(PlayerClass.Tank, gm.CurrentPlayerClass);
-        PlayerPrefs.DeleteAll();
+        PlayerPrefs.DeleteKey("dates");
         Assert.Equal(1, gm.Dates);
     }
 
@@ -143,7 +143,7 @@ public class SaveTests : SceneTest
         oasis.resetPlants();
         Assert.All(status, s => Assert.Equal(Oasis_Consts.PlantHere, s.text));
         Assert.Equal("0 0", rewards.datesText.text + " " + rewards.seedsText.text);
-        Assert.Equal(-1, PlayerPrefs.GetInt("GoldCoins", -1));
+        Assert.Equal(9, PlayerPrefs.GetInt("GoldCoins", -1));
     }
 
     [Fact]
