@@ -11,9 +11,6 @@ public class PlayerTrailer : MonoBehaviour
     float terSizex;
     float terSizey;
 
-    int heightmapWidth;
-    int heightmapHeight;
-
     InputManager inputmanager;
     readonly HashSet<int> paintedCells = new HashSet<int>();
 
@@ -31,9 +28,6 @@ public class PlayerTrailer : MonoBehaviour
 
         terSizex = ter.terrainData.size.x;
         terSizey = ter.terrainData.size.z;
-
-        heightmapWidth = ter.terrainData.heightmapWidth;
-        heightmapHeight = ter.terrainData.heightmapHeight;
 
         tmp[0, 0, 0] = 0.8f;
         tmp[0, 0, 6] = 0.2f;
