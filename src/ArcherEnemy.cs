@@ -194,7 +194,7 @@ public class ArcherEnemy : EnemyAI
 
     private void ShootArrow()
     {
-        GameObject arrow = Instantiate(ArrowPrefab, Weapon.transform.position, Quaternion.identity) as GameObject;
+        GameObject arrow = Instantiate(ArrowPrefab, Weapon.transform.position, Quaternion.identity);
         arrow.GetComponent<ProjectileObjectMoition>().Shooter = gameObject;
         GetComponent<SFXsCtrl>().playSound(SFXsClip.attackArrow);
     }

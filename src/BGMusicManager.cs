@@ -153,7 +153,7 @@ public class BGMusicManager : MonoBehaviour {
 		{
 			// The enum value indexes EnvClips directly, so the enum values must run 0,1,2,…
 			// without gaps.
-			myAudioSources[B_1].clip = EnvClips[ (byte)(int)soundCode ];
+			myAudioSources[B_1].clip = EnvClips[ (int)soundCode ];
 			myAudioSources[B_1].Play();
 		}
 	}

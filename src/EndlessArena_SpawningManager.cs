@@ -357,7 +357,7 @@ public class EndlessArena_SpawningManager : MonoBehaviour {
         {
 
             Transform w = SpawningPoints[Random.Range(0, SpawningPoints.Length)];
-            Transform t = (Instantiate(enemy.prefab, w.position, w.rotation) as GameObject).transform;
+            Transform t = Instantiate(enemy.prefab, w.position, w.rotation).transform;
 
             t.parent = SpawnedEnemiesParent;
             t.localScale = Vector3.one * enemy.sizeScale;

@@ -245,7 +245,7 @@ public class PlayerManager : MonoBehaviour {
     {
         // Shooter has to be set now. The projectile reads Shooter's forward when it starts moving
         // 0.01 s later, unless it has its own ShootDirection.
-        GameObject _Go = Instantiate(archerArrowObj) as GameObject;
+        GameObject _Go = Instantiate(archerArrowObj);
         _Go.transform.position = ArcherArrowSpwonPos.transform.position;
         _Go.GetComponent<ProjectileObjectMoition>().Shooter = this.gameObject;
         GetComponent<SFXsCtrl>().playSound(SFXsClip.attackArrow);
@@ -313,7 +313,7 @@ public class PlayerManager : MonoBehaviour {
     void StartShockWave()
     {
 
-        GameObject _shockwaveObj = Instantiate(knightShieldKbObj, transform.position, Quaternion.identity) as GameObject;
+        GameObject _shockwaveObj = Instantiate(knightShieldKbObj, transform.position, Quaternion.identity);
         // The impulse of 4 along the facing direction moves the wave forward. It stuns for 5 and
         // does no damage.
         _shockwaveObj.GetComponent<Rigidbody>().AddForce(transform.forward * 4, ForceMode.Impulse);
@@ -326,7 +326,7 @@ public class PlayerManager : MonoBehaviour {
 
     void ShockWaveEffect()
     {
-        GameObject _shockwaveEffectObj = Instantiate(ShockWaveObj, transform.position, Quaternion.identity) as GameObject;
+        GameObject _shockwaveEffectObj = Instantiate(ShockWaveObj, transform.position, Quaternion.identity);
         // The effect's local X axis is turned to point along the player's facing.
         _shockwaveEffectObj.transform.right = transform.forward.normalized;
     }
@@ -342,7 +342,7 @@ public class PlayerManager : MonoBehaviour {
 
     void SecondSlash()
     {
-        GameObject _SlashEffect = Instantiate(SwordAttack2Par, transform.position + new Vector3(0, 1, 0), Quaternion.identity) as GameObject;
+        GameObject _SlashEffect = Instantiate(SwordAttack2Par, transform.position + new Vector3(0, 1, 0), Quaternion.identity);
         _SlashEffect.transform.parent = transform;
     }
 
@@ -374,7 +374,7 @@ public class PlayerManager : MonoBehaviour {
 
     void ShotTheStun()
     {
-        GameObject _Go = Instantiate(archerStunObj) as GameObject;
+        GameObject _Go = Instantiate(archerStunObj);
         _Go.transform.position = ArcherStunSpwonPos.transform.position;
     }
 

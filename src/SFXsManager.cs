@@ -78,13 +78,13 @@ public class SFXsManager : MonoBehaviour {
 	{
 		// Returns null while SFX are off or the clip is not listed yet. The enum values must be
 		// contiguous from 0.
-		return CanPlaySounds && (int)soundCode < Clips.Count ? Clips[ (byte)(int)soundCode ] : null;
+		return CanPlaySounds && (int)soundCode < Clips.Count ? Clips[ (int)soundCode ] : null;
 	}
     
 	public void playSFX( SFXsClip SFXCode )
 	{
 		// Ignores the SFX setting, unlike getAudioClip.
-		GetComponent<AudioSource>().clip = Clips[ (byte)(int)SFXCode ];
+		GetComponent<AudioSource>().clip = Clips[ (int)SFXCode ];
 		GetComponent<AudioSource>().Play();
     }
     
