@@ -32,7 +32,7 @@ public class ArrowSystem : MonoBehaviour
 	void Start () {
         intialYPos = transform.position.y;
 		player = GameObject.FindGameObjectWithTag("Player");
-        StartCoroutine(MyUpdate());
+        StartCoroutine(LookForTarget());
         On_TargetReached += FadeOut;
 	}
 	
@@ -40,7 +40,7 @@ public class ArrowSystem : MonoBehaviour
     {
         On_TargetReached -= FadeOut;
     }
-    IEnumerator MyUpdate()
+    IEnumerator LookForTarget()
     {
         while(this != null)
         {
@@ -122,8 +122,8 @@ public class ArrowSystem : MonoBehaviour
     float intialYPos;
     void FadeOut()
     {
-        // The reset runs only when the fade ends. Clearing isWorking lets MyUpdate pick a target
-        // again on its next check.
+        // The reset runs only when the fade ends. Clearing isWorking lets LookForTarget pick a
+        // target again on its next check.
         LeanTween.alpha(gameObject, 0.0f, 0.5f).setOnComplete(() => {
             GetComponent<MeshRenderer>().enabled = false;
             isWorking = false;

@@ -11,10 +11,10 @@ using System.Collections.Generic;
 public class BGMusicManager : MonoBehaviour {
 
 	#region constants
-	const byte B_0 = 0;
-	const byte B_1 = 1;
-	const byte B_2 = 2;
-	const byte B_3 = 3;
+	const byte BackgroundSource = 0;
+	const byte EnvironmentSource = 1;
+	const byte FightSource = 2;
+	const byte BossSource = 3;
 	const bool True = true;
 
 	#region coroutines
@@ -104,9 +104,9 @@ public class BGMusicManager : MonoBehaviour {
 		// track finish.
 		while( CanPlaySounds )
 		{
-			myAudioSources[B_0].clip = selectedClips[ UnityEngine.Random.Range(0, selectedClips.Length) ];
-			myAudioSources[B_0].Play();
-			yield return new WaitForSeconds( myAudioSources[B_0].clip.length );
+			myAudioSources[BackgroundSource].clip = selectedClips[ UnityEngine.Random.Range(0, selectedClips.Length) ];
+			myAudioSources[BackgroundSource].Play();
+			yield return new WaitForSeconds( myAudioSources[BackgroundSource].clip.length );
 		}
 	}
 
@@ -153,8 +153,8 @@ public class BGMusicManager : MonoBehaviour {
 		{
 			// The enum value indexes EnvClips directly, so the enum values must run 0,1,2,…
 			// without gaps.
-			myAudioSources[B_1].clip = EnvClips[ (int)soundCode ];
-			myAudioSources[B_1].Play();
+			myAudioSources[EnvironmentSource].clip = EnvClips[ (int)soundCode ];
+			myAudioSources[EnvironmentSource].Play();
 		}
 	}
 
@@ -190,21 +190,21 @@ public class BGMusicManager : MonoBehaviour {
 	{
 		isPlayingBossMusic = true;
 		
-		myAudioSources[B_3].volume = 0;
-		myAudioSources[B_3].Play();
+		myAudioSources[BossSource].volume = 0;
+		myAudioSources[BossSource].Play();
 		// Volume tracks elapsed time over fadeDuration. For example, 5 s into a 10 s fade, boss is
 		// at 0.5 and background is at 0.5.
-		float tempDuration = Time.time+fadeDuration;
-		while( tempDuration > Time.time )
+		float fadeEndTime = Time.time+fadeDuration;
+		while( fadeEndTime > Time.time )
 		{
-			myAudioSources[B_3].volume = (Time.time+fadeDuration-tempDuration) / fadeDuration;
+			myAudioSources[BossSource].volume = (Time.time+fadeDuration-fadeEndTime) / fadeDuration;
 			
-			myAudioSources[B_0].volume = ( tempDuration - Time.time ) / fadeDuration;
+			myAudioSources[BackgroundSource].volume = ( fadeEndTime - Time.time ) / fadeDuration;
 			yield return waitingTimeBetweenFades;
         }
-		myAudioSources[B_0].volume = 0;
+		myAudioSources[BackgroundSource].volume = 0;
 		StopCoroutine( coroutine_loopMusic );
-		myAudioSources[B_0].Stop();
+		myAudioSources[BackgroundSource].Stop();
 	}
 
 	IEnumerator fadeOutBossMusic()
@@ -214,15 +214,15 @@ public class BGMusicManager : MonoBehaviour {
 		StopCoroutine( coroutine_loopMusic );
 		StartCoroutine( coroutine_loopMusic );
 
-		float tempDuration = Time.time+fadeDuration;
-		while( tempDuration > Time.time )
+		float fadeEndTime = Time.time+fadeDuration;
+		while( fadeEndTime > Time.time )
 		{
-			myAudioSources[B_3].volume = ( tempDuration - Time.time ) / fadeDuration;
+			myAudioSources[BossSource].volume = ( fadeEndTime - Time.time ) / fadeDuration;
 
-			myAudioSources[B_0].volume = (Time.time+fadeDuration-tempDuration) / fadeDuration;
+			myAudioSources[BackgroundSource].volume = (Time.time+fadeDuration-fadeEndTime) / fadeDuration;
 			yield return waitingTimeBetweenFades;
         }
-		myAudioSources[B_3].Stop();
+		myAudioSources[BossSource].Stop();
 		isPlayingBossMusic = false;
 	}
 	
@@ -249,37 +249,37 @@ public class BGMusicManager : MonoBehaviour {
 
 	IEnumerator fadeInFightMusic()
 	{
-		if( ! myAudioSources[B_2].isPlaying )
+		if( ! myAudioSources[FightSource].isPlaying )
 		{
-			myAudioSources[B_2].Play();
+			myAudioSources[FightSource].Play();
 		}
-		float tempDuration = Time.time+fadeDuration;
-		float oldVolume = myAudioSources[B_2].volume;
-		while( tempDuration > Time.time )
+		float fadeEndTime = Time.time+fadeDuration;
+		float oldVolume = myAudioSources[FightSource].volume;
+		while( fadeEndTime > Time.time )
 		{
 			// The starting volume is added, and Unity clamps AudioSource volume to 0..1, so a
 			// partly faded-in track reaches full volume sooner.
-			myAudioSources[B_2].volume = (Time.time+fadeDuration-tempDuration) / fadeDuration + oldVolume;
+			myAudioSources[FightSource].volume = (Time.time+fadeDuration-fadeEndTime) / fadeDuration + oldVolume;
 
-			myAudioSources[B_0].volume = ( tempDuration - Time.time ) / fadeDuration;
+			myAudioSources[BackgroundSource].volume = ( fadeEndTime - Time.time ) / fadeDuration;
 			yield return waitingTimeBetweenFades;
         }
      }
 
 	IEnumerator fadeOutFightMusic()
 	{
-		float tempDuration = Time.time+fadeDuration;
-		float oldVolume = myAudioSources[B_0].volume;
-		float fightVolume = myAudioSources[B_2].volume;
-		while( tempDuration > Time.time )
+		float fadeEndTime = Time.time+fadeDuration;
+		float oldVolume = myAudioSources[BackgroundSource].volume;
+		float fightVolume = myAudioSources[FightSource].volume;
+		while( fadeEndTime > Time.time )
 		{
-			myAudioSources[B_2].volume = ( tempDuration - Time.time ) / fadeDuration * fightVolume;
+			myAudioSources[FightSource].volume = ( fadeEndTime - Time.time ) / fadeDuration * fightVolume;
 
 			// Same offset for the background source when it rises back after the fight.
-			myAudioSources[B_0].volume = ( Time.time+fadeDuration-tempDuration ) / fadeDuration + oldVolume;
+			myAudioSources[BackgroundSource].volume = ( Time.time+fadeDuration-fadeEndTime ) / fadeDuration + oldVolume;
 			yield return waitingTimeBetweenFades;
         }
-		myAudioSources[B_2].Stop();
+		myAudioSources[FightSource].Stop();
 	}
 
 
@@ -287,7 +287,7 @@ public class BGMusicManager : MonoBehaviour {
 	{
 		// Stopping by name works because loopMusic was started with the string overload.
 		StopCoroutine( coroutine_loopMusic );
-		myAudioSources[B_0].Stop();
+		myAudioSources[BackgroundSource].Stop();
 	}
 	
 	public void unMuteSounds()

@@ -356,8 +356,8 @@ public class EndlessArena_SpawningManager : MonoBehaviour {
         if (enemy.prefab != null)
         {
 
-            Transform w = SpawningPoints[Random.Range(0, SpawningPoints.Length)];
-            Transform t = Instantiate(enemy.prefab, w.position, w.rotation).transform;
+            Transform spawnPoint = SpawningPoints[Random.Range(0, SpawningPoints.Length)];
+            Transform t = Instantiate(enemy.prefab, spawnPoint.position, spawnPoint.rotation).transform;
 
             t.parent = SpawnedEnemiesParent;
             t.localScale = Vector3.one * enemy.sizeScale;

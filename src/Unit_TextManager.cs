@@ -120,7 +120,7 @@ public class TextManager : MonoBehaviour
 		}
 		else
 		{
-			StartCoroutine(TypeText2(text,name,speech.text_Arabic));
+			StartCoroutine(ShowArabicText(text,name,speech.text_Arabic));
 		}
 	}
 
@@ -155,12 +155,12 @@ public class TextManager : MonoBehaviour
 		}
 	}
 
-	IEnumerator TypeText2(Text txObj, Text nnn , string text)
+	IEnumerator ShowArabicText(Text txObj, Text nameObj , string text)
 	{
 		// Arabic appears all at once after the delay, with no typing.
 		yield return new WaitForSeconds(0.1f);
 
 		txObj.GetComponent<UIArabic>().SetArabicText(speech.text_Arabic);
-		nnn.GetComponent<UIArabic>().SetArabicText(speech.name_Arabic);
+		nameObj.GetComponent<UIArabic>().SetArabicText(speech.name_Arabic);
 	}
 }
