@@ -21,9 +21,9 @@ public class LoadingGuySettings : MonoBehaviour
     /// Level "Level_N" maps to index N-1 of sprites, texts and textsAr, so each array needs ten
     /// entries for Level_1 to Level_10. Any other name leaves the previous art and text in place.
     /// </summary>
-    public void ChangeSet(string lvlNum)
+    public void ChangeSet(string levelName)
     {
-        switch (lvlNum)
+        switch (levelName)
         {
             case "Level_1":
                 bkg.sprite = sprites[0];

@@ -502,11 +502,11 @@ public class PlayerManager : MonoBehaviour {
         }
     }
 
-    public static void Raise_playerTakeHit(float Health)
+    public static void Raise_playerTakeHit(float ratio)
     {
         if (Event_PlayerTakeHit != null)
         {
-            Event_PlayerTakeHit(Health);
+            Event_PlayerTakeHit(ratio);
         }
     }
 
@@ -518,11 +518,11 @@ public class PlayerManager : MonoBehaviour {
         }
     }
 
-    void Raise_PlayerGetHealth(float health)
+    void Raise_PlayerGetHealth(float ratio)
     {
         if (Event_PLayerGetHealth != null)
         {
-            Event_PLayerGetHealth(health);
+            Event_PLayerGetHealth(ratio);
         }
     }
 

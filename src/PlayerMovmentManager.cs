@@ -27,20 +27,20 @@ public class PlayerMovmentManager : MonoBehaviour {
         Vector3 back = transform.TransformDirection(Vector3.back);
 
         float curSpeed = 0;
-        float horizInput = CnControls.CnInputManager.GetAxis("Vertical");
-        if (horizInput > 0)
+        float verticalInput = CnControls.CnInputManager.GetAxis("Vertical");
+        if (verticalInput > 0)
         {
-            curSpeed = Speed * horizInput;
+            curSpeed = Speed * verticalInput;
             if (!isMoving)
             {
                 InputManager.Raise_StartMoving(); isMoving = true;
             }
         }
-        else if (horizInput < 0)
+        else if (verticalInput < 0)
         {
             // The input is negative here, so the speed is too. SpeedBacl 0.5 at input -1 gives
             // -0.5 along forward, which moves the player backward.
-            curSpeed = SpeedBacl * horizInput;
+            curSpeed = SpeedBacl * verticalInput;
             if (!isMoving)
             {
                 InputManager.Raise_StartMoving();
