@@ -390,10 +390,10 @@ public class EndlessArena_SpawningManager : MonoBehaviour {
         // Both texts show the wave number; the big banner then reads "Fight" when it leaves.
         waveCountText.text = "Wave: " + waveId;
         newWaveAnimator.GetComponent<Text>().text = "Wave: " + waveId;
-        newWaveAnimator.SetTrigger("Enter");
+        newWaveAnimator.SetTrigger(ArenaConsts.anim_enter);
         yield return new WaitForSeconds(2);
         newWaveAnimator.GetComponent<Text>().text = "Fight";
-        newWaveAnimator.SetTrigger("Exit");
+        newWaveAnimator.SetTrigger(ArenaConsts.anim_exit);
 
         yield return new WaitForSeconds(1);
     }

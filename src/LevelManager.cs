@@ -29,8 +29,7 @@ public class LevelManager : MonoBehaviour {
 	void Start () {
         // The scene name must look like "Level_3". The part after the first underscore becomes
         // currentLevel, so "Level_3" gives 3, and a name without an underscore throws here.
-        string [] tempString=Application.loadedLevelName.Split('_');
-        currentLevel=int.Parse(tempString[1]);
+        currentLevel=int.Parse(Application.loadedLevelName.Split('_')[1]);
         // The handler is static, so it is removed in OnDestroy to keep destroyed managers from
         // being called on the next level finish.
         Event_OnLevelFinished += OnGameFinished;

@@ -24,7 +24,6 @@ public class PlayerMovmentManager : MonoBehaviour {
         transform.Rotate(0, (CnControls.CnInputManager.GetAxis("Horizontal")) * RotateSpeed, 0);
 
         Vector3 forward = transform.TransformDirection(Vector3.forward);
-        Vector3 back = transform.TransformDirection(Vector3.back);
 
         float curSpeed = 0;
         float verticalInput = CnControls.CnInputManager.GetAxis("Vertical");
